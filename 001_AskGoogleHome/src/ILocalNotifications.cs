@@ -1,0 +1,7 @@
+namespace AskGoogleHome
+{
+    public interface ILocalNotifications
+    {
+        void AskForLocalNotifications();
+    }
+}
