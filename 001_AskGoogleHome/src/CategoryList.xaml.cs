@@ -252,7 +252,7 @@ namespace AskGoogleHome
         /// </summary>
         void RateNot_Clicked(object sender, EventArgs e)
         {
-            if (rateintInteraction == RateState.rateNone)
+            if (rateintInteraction == RateState.rateNotAsked)
             {
                 lblRatePrompt.Text = LocalizedStrings.GetLocalString("Would you mind giving us feedback to improve?");
                 btnRateYes.Text = LocalizedStrings.GetLocalString("Sure");

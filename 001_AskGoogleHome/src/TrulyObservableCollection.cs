@@ -17,6 +17,16 @@ namespace AskGoogleHome
             CollectionChanged += TrulyObservableCollection_CollectionChanged;
         }
 
+        public TrulyObservableCollection(System.Collections.Generic.IEnumerable<T> items)
+            : base(items)
+        {
+            CollectionChanged += TrulyObservableCollection_CollectionChanged;
+            foreach (T item in this)
+            {
+                item.PropertyChanged += item_PropertyChanged;
+            }
+        }
+
         /// <summary>
         /// Subscribes to items as they are added and unsubscribes them as they are removed.
         /// </summary>
