@@ -96,6 +96,7 @@ namespace AskGoogleHome
                 lblSaying.Text = sayings.GetRandomSaying().Text;
                 lblSayingOfDay.Text = LocalizedStrings.GetLocalString(lblSayingOfDay.Text);
                btnRemoveAdverts.Text = LocalizedStrings.GetLocalString(btnRemoveAdverts.Text);
+                btnDailySaying.Text = LocalizedStrings.GetLocalString(btnDailySaying.Text);
                btnCancelSearch.Text = LocalizedStrings.GetLocalString (btnCancelSearch.Text);
                 txtSearch.Placeholder =  LocalizedStrings.GetLocalString(txtSearch.Placeholder);
 
@@ -338,7 +339,7 @@ namespace AskGoogleHome
 		public void ShowAdvert(Category cat)
 		{
 			// With no advert to show, the sayings list opens immediately.
-			if (adverts == null || (cat != null && (cat.Title == GlobalSettings.YourSayings))) //don't run advert on Your Sayings
+			if (adverts == null || (cat != null && (cat.Title == LocalizedStrings.GetLocalString(GlobalSettings.YourSayings)))) //don't run advert on Your Sayings
             {
             	AdvertClosed();
 				return;

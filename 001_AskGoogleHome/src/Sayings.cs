@@ -231,9 +231,9 @@ namespace AskGoogleHome
 						text = text.Substring (text.IndexOf ("\r\n")+2);
 					}
 					// Get first line
-					var last = text.IndexOf("\r\n");
+					var last = text.IndexOf("\r\n") + 1;
 					int loc, comma, nextComma;
-					String one = text.Substring(0, last);
+					String one = text.Substring(0, last - 1);
 					// Each row is Category,ID,Text; only the first two commas split, so the text
 					// may hold commas.
 					while (one.Length > 0 && last > 0) {

@@ -89,7 +89,7 @@ namespace AskGoogleHome
 			(((Grid)b.Parent).Children[0] as FFImageLoading.Forms.CachedImage).Source = s.FavImageName;
 
 			// IF favs category, refresh list to show its changed data (remove from list)
-			if (currentCategory.Title == GlobalSettings.Favourites) {
+			if (currentCategory.Title == LocalizedStrings.GetLocalString(GlobalSettings.Favourites)) {
 				// Clearing first makes the list view rebind to the rebuilt list.
 				tblSayings.ItemsSource = null;
 				List<Saying> d = sayings.SayingsForCategory(currentCategory.Title);
@@ -144,7 +144,7 @@ namespace AskGoogleHome
 
 		async void Handle_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
 		{
-			if (currentCategory.Title == GlobalSettings.YourSayings) {
+			if (currentCategory.Title == LocalizedStrings.GetLocalString(GlobalSettings.YourSayings)) {
 				var s = e.Item as Saying;
 				AddEditSaying aes = new AddEditSaying(sayings, s);
 				await Navigation.PushAsync(aes as Page);

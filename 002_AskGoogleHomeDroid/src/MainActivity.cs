@@ -1,0 +1,19 @@
+using Android.App;
+using Android.OS;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+namespace AskGoogleHome.Droid
+{
+    [Activity(Theme = "@style/MainTheme")]
+    public class MainActivity : FormsAppCompatActivity
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            base.OnCreate(bundle);
+
+            Forms.Init(this, bundle);
+            LoadApplication(new App());
+        }
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for Google Play Services Ads: an interstitial loads at once; shown, it is printed and
+// closes. A banner loads and shows nothing.
+using System;
+using Android.Content;
+
+namespace Android.Gms.Ads
+{
+    public abstract class AdListener
+    {
+        public virtual void OnAdLoaded()
+        {
+        }
+
+        public virtual void OnAdFailedToLoad(int errorCode)
+        {
+        }
+
+        public virtual void OnAdOpened()
+        {
+        }
+
+        public virtual void OnAdClosed()
+        {
+        }
+
+        public virtual void OnAdLeftApplication()
+        {
+        }
+    }
+
+    public class AdRequest
+    {
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdSize
+    {
+        public static readonly AdSize SmartBanner = new AdSize();
+    }
+
+    public class InterstitialAd
+    {
+        public InterstitialAd(Context context)
+        {
+        }
+
+        public string AdUnitId { get; set; }
+
+        public AdListener AdListener { get; set; }
+
+        public bool IsLoaded { get; private set; }
+
+        public void LoadAd(AdRequest request)
+        {
+            IsLoaded = true;
+            AdListener?.OnAdLoaded();
+        }
+
+        public void Show()
+        {
+            IsLoaded = false;
+            AdListener?.OnAdOpened();
+            Console.WriteLine("advert: interstitial " + AdUnitId);
+            AdListener?.OnAdClosed();
+        }
+    }
+
+    public class AdView : IDisposable
+    {
+        public AdView(Context context)
+        {
+        }
+
+        public AdSize AdSize { get; set; }
+
+        public string AdUnitId { get; set; }
+
+        public void LoadAd(AdRequest request)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
