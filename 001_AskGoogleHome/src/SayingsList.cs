@@ -123,6 +123,8 @@ namespace AskGoogleHome
 
 		private void Handle_Appearing (object sender, EventArgs e)
 		{
+			// Back from Add or Edit Saying: show the list as it is now.
+			Refresh();
 			IStatusBar sb = DependencyService.Get<IStatusBar>();
 			if (sb != null)
 			{
