@@ -204,20 +204,24 @@ namespace AskGoogleHome.Tests
             var launcher = new ProcessStartInfo("dotnet", "Launcher.dll") { RedirectStandardInput = true, RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
             launcher.Environment["LANG"] = "de_DE.UTF-8";
             launcher.Environment["XDG_DATA_HOME"] = Path.Combine(Path.GetTempPath(), "askgooglehome-de-" + Environment.ProcessId);
-            string screen;
+            string[] screens;
             using (var german = Process.Start(launcher))
             {
-                german.StandardInput.WriteLine("tap Musik");
-                german.StandardInput.WriteLine("back");
-                german.StandardInput.WriteLine("tap MenuIcon.png");
+                german.StandardInput.Write("tap Musik\ntap FavUnSet.png 2\nback\ntap Favoriten\ntap FavSet.png\nback\n" +
+                    "tap Eigene Sprüche\ntap AddIcon.png\ntap ()\ntype Hallo\ntap DoneIcon.png\ntap Hallo\nback\nback\ntap MenuIcon.png\n");
                 german.StandardInput.Close();
-                screen = german.StandardOutput.ReadToEnd();
+                screens = german.StandardOutput.ReadToEnd().Split("\n> ");
                 german.WaitForExit();
             }
 
-            InOrder(screen, "(Suchen)", "Eigene Sprüche", "Favoriten", "Neue Sprüche", "Einkaufen", "Musik", "Wetter", "Witze", "Spruch des Tages", "[ Erinnere mich jeden Tag ]",
-                "> tap Musik", "Spiele die Top-Hits dieser Woche", "Spiele Jazz, danach Blues", "> back", "[ Werbung entfernen ]",
-                "> tap MenuIcon.png", "Ask for Alexa", "Werbung entfernen", "Spruch des Tages", "Spruch hinzufügen", "Datenschutz");
+            InOrder(screens[0], "(Suchen)", "Eigene Sprüche", "Favoriten", "Neue Sprüche", "Einkaufen", "Musik", "Wetter", "Witze", "Spruch des Tages", "[ Erinnere mich jeden Tag ]");
+            InOrder(screens[1], "Musik", "Spiele die Top-Hits dieser Woche", "Spiele Jazz, danach Blues");
+            Assert.Contains("Spiele Jazz", screens[4]);
+            Assert.DoesNotContain("Spiele Jazz", screens[5]);
+            Assert.DoesNotContain("advert:", screens[7]);
+            Assert.Contains("Hier kannst du eigene Sprüche hinzufügen", screens[7]);
+            Assert.Contains("Spruch bearbeiten", screens[12]);
+            InOrder(screens[15], "Ask for Alexa", "Werbung entfernen", "Spruch des Tages", "Spruch hinzufügen", "Datenschutz");
         }
     }
 }
