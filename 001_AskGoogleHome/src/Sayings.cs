@@ -269,7 +269,7 @@ namespace AskGoogleHome
 
 						// next line
 						last = last + 1;
-						// last points at the LF of the row just read; the next row runs from there
+						// last steps past the LF of the row just read; the next row runs from there
 						// to the next CRLF.
 						if (last + 1 < text.Length) {
 							loc = text.IndexOf ("\r\n", last) + 2;

@@ -35,8 +35,12 @@ namespace Launcher
                 .SelectMany(TypesOf)
                 .First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Application.Context.StartActivity(new Intent(Application.Context, launcher));
-            while (Screen.Application == loaded)
+            for (int waited = 0; Screen.Application == loaded; waited += 10)
+            {
+                if (waited > 30000)
+                    throw new TimeoutException("The app did not load.");
                 Thread.Sleep(10);
+            }
             return Screen.Run("");
         }
 
