@@ -34,6 +34,11 @@ namespace AskGoogleHome.Tests
                 from += At(screen.Substring(from), text) + text.Length;
         }
 
+        static void StoreHoldsThePurchase()
+        {
+            CrossInAppBilling.Current.Purchases.Add(new InAppBillingPurchase { ProductId = GlobalSettings.RemoveAdvertsIAPProductIDAndroid, State = PurchaseState.Purchased });
+        }
+
         [Fact]
         public void StartShowsTheCategoryGridAndARandomSayingOfTheDay()
         {
@@ -131,7 +136,7 @@ namespace AskGoogleHome.Tests
         public void SpeakSaysTheWakeWordAndTheSayingIntoAWavFile()
         {
             Phone.Start();
-            var spoken = Regex.Match(Phone.Run("tap Weather", "tap SpeakIcon.png 2"), "speech: Alexa,What is the weather today -> (.*\\.wav)\n");
+            var spoken = Regex.Match(Phone.Run("tap Weather", "tap SpeakIcon.png 2"), "speech: Alexa,What is the weather today \\(pitch 0.8, rate 0.7, volume 1\\) -> (.*\\.wav)\n");
             Assert.True(spoken.Success);
             Assert.Equal("RIFF", new string(File.ReadAllBytes(spoken.Groups[1].Value).Take(4).Select(b => (char)b).ToArray()));
         }
@@ -172,7 +177,7 @@ namespace AskGoogleHome.Tests
             Assert.False(Settings.AdvertsRemoved);
             Assert.Contains("[ Remove Adverts ]", Phone.Run("tap Music", "back"));
 
-            CrossInAppBilling.Current.Purchases.Add(new InAppBillingPurchase { ProductId = GlobalSettings.RemoveAdvertsIAPProductIDAndroid, State = PurchaseState.Purchased });
+            StoreHoldsThePurchase();
             var bought = Phone.Run("tap Remove Adverts", "tap Puchase Remove Adverts");
             Assert.Contains("toast: Thank you for your purchase", bought);
             Assert.DoesNotContain("[ Remove Adverts ]", bought);
@@ -183,7 +188,10 @@ namespace AskGoogleHome.Tests
         [Fact]
         public void RatingIsAskedOnceOnTheFourthStartAfterAdvertsWereRemoved()
         {
-            Settings.AdvertsRemoved = true;
+            Phone.Start();
+            StoreHoldsThePurchase();
+            Assert.DoesNotContain("[ Remove Adverts ]", Phone.Run("tap MenuIcon.png", "tap Remove Adverts", "tap Restore Previous Purchase"));
+            Assert.True(Settings.AdvertsRemoved);
             for (int start = 1; start < 4; start++)
                 Assert.DoesNotContain("Rate This App", Phone.Start());
             Assert.Contains("Rate This App\nWould you mind rating our App, it only takes 1 second?\n[ Sure ]\n[ No Thanks ]", Phone.Start());

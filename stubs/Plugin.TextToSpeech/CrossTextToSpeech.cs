@@ -41,7 +41,7 @@ namespace Plugin.TextToSpeech
                 espeak.StandardInput.Close();
                 espeak.WaitForExit();
             }
-            Console.WriteLine("speech: " + text + " -> " + wav);
+            Console.WriteLine("speech: " + text + " (pitch " + pitch + ", rate " + speakRate + ", volume " + volume + ") -> " + wav);
             return Task.CompletedTask;
         }
 
