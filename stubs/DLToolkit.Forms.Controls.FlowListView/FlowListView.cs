@@ -10,7 +10,7 @@ namespace DLToolkit.Forms.Controls
 {
     public class FlowListView : ListView
     {
-        public static readonly BindableProperty FlowItemsSourceProperty = BindableProperty.Create(nameof(FlowItemsSource), typeof(IList), typeof(FlowListView), null, propertyChanged: (b, o, n) => ((FlowListView)b).MakeRows());
+        IList flowItemsSource;
 
         public event EventHandler<ItemTappedEventArgs> FlowItemTapped;
 
@@ -25,8 +25,12 @@ namespace DLToolkit.Forms.Controls
 
         public IList FlowItemsSource
         {
-            get { return (IList)GetValue(FlowItemsSourceProperty); }
-            set { SetValue(FlowItemsSourceProperty, value); }
+            get { return flowItemsSource; }
+            set
+            {
+                flowItemsSource = value;
+                MakeRows();
+            }
         }
 
         public int FlowColumnCount { get; set; } = 1;
