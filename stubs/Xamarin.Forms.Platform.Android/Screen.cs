@@ -60,16 +60,18 @@ namespace Xamarin.Forms.Platform.Android
 
         static void Do(string command)
         {
-            if (command.Trim() == "")
+            command = command.Trim();
+            if (command == "")
                 return;
-            string verb = command.Trim().Split(' ')[0];
-            string rest = command.Trim().Substring(verb.Length).Trim();
+            string verb = command.Split(' ')[0];
+            string rest = command.Substring(verb.Length).Trim();
             int n = 1;
             int space = rest.LastIndexOf(' ');
-            if ((verb == "tap" || verb == "hold") && space > 0 && int.TryParse(rest.Substring(space + 1), out n))
+            if ((verb == "tap" || verb == "hold") && space > 0 && int.TryParse(rest.Substring(space + 1), out int count))
+            {
+                n = count;
                 rest = rest.Substring(0, space);
-            else
-                n = 1;
+            }
 
             if (verb == "back")
                 Back();
