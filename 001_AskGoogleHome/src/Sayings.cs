@@ -296,7 +296,7 @@ namespace AskGoogleHome
 		public Saying addSaying(string saying)
 		{
 			Saying s = new Saying();
-			s.Category = GlobalSettings.YourSayings;
+			s.Category = LocalizedStrings.GetLocalString(GlobalSettings.YourSayings);
 			s.Text = saying;
 			// The ID comes from Settings.YourSayingsNextValue.
 			s.ID = Settings.YourSayingsNextValue;

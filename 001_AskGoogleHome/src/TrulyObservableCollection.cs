@@ -48,6 +48,18 @@ namespace AskGoogleHome
             }
         }
 
+        /// <summary>
+        /// Clear raises Reset with no OldItems, so the items are unsubscribed here first.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (T item in this)
+            {
+                item.PropertyChanged -= item_PropertyChanged;
+            }
+            base.ClearItems();
+        }
+
         private void item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Reset makes bound lists redraw entirely on every item property change. This handler
