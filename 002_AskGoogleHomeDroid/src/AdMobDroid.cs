@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Gms.Ads;
 using Android.OS;
+using Google.Ads.Mediation.Admob;
 using AskGoogleHome;
 using AskGoogleHome.Droid;
 using Xamarin.Forms;
@@ -36,7 +37,7 @@ namespace AskGoogleHome.Droid
             {
                 var extras = new Bundle();
                 extras.PutString("max_ad_content_rating", "G");
-                var request = new AdRequest.Builder();
+                var request = new AdRequest.Builder().AddNetworkExtrasBundle(Java.Lang.Class.FromType(typeof(AdMobAdapter)), extras);
                 var res = request.Build();
                 interstitial.LoadAd(res);
             }

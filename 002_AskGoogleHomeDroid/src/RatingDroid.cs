@@ -28,6 +28,7 @@ namespace AskGoogleHome.Droid
             }
             catch (Exception)
             {
+                ToastNotification.TostMessage("No e-mail app found to send feedback");
             }
         }
 

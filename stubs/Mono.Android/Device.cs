@@ -21,6 +21,11 @@ namespace Android.OS
         {
             values[key] = value;
         }
+
+        public override string ToString()
+        {
+            return string.Join(" ", values.Select(v => v.Key + "=" + v.Value));
+        }
     }
 
     public class PersistableBundle
@@ -369,6 +374,17 @@ namespace Android.Runtime
     {
         public static void UpdateIdValues()
         {
+        }
+    }
+}
+
+namespace Java.Lang
+{
+    public class Class
+    {
+        public static Class FromType(Type type)
+        {
+            return new Class();
         }
     }
 }

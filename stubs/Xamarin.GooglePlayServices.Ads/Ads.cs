@@ -1,7 +1,15 @@
-// Stand-in for Google Play Services Ads: an interstitial loads at once; shown, it is printed and
-// closes. A banner loads and shows nothing.
+// Stand-in for Google Play Services Ads: an interstitial loads at once; shown, it is printed with its
+// request's network extras and closes. A banner loads and shows nothing.
 using System;
 using Android.Content;
+using Android.OS;
+
+namespace Google.Ads.Mediation.Admob
+{
+    public class AdMobAdapter
+    {
+    }
+}
 
 namespace Android.Gms.Ads
 {
@@ -30,12 +38,27 @@ namespace Android.Gms.Ads
 
     public class AdRequest
     {
+        Bundle networkExtras;
+
         public class Builder
         {
+            Bundle networkExtras;
+
+            public Builder AddNetworkExtrasBundle(Java.Lang.Class adapterClass, Bundle networkExtras)
+            {
+                this.networkExtras = networkExtras;
+                return this;
+            }
+
             public AdRequest Build()
             {
-                return new AdRequest();
+                return new AdRequest { networkExtras = networkExtras };
             }
+        }
+
+        public override string ToString()
+        {
+            return networkExtras?.ToString() ?? "";
         }
     }
 
@@ -56,8 +79,11 @@ namespace Android.Gms.Ads
 
         public bool IsLoaded { get; private set; }
 
+        AdRequest request;
+
         public void LoadAd(AdRequest request)
         {
+            this.request = request;
             IsLoaded = true;
             AdListener?.OnAdLoaded();
         }
@@ -66,7 +92,7 @@ namespace Android.Gms.Ads
         {
             IsLoaded = false;
             AdListener?.OnAdOpened();
-            Console.WriteLine("advert: interstitial " + AdUnitId);
+            Console.WriteLine(("advert: interstitial " + AdUnitId + " " + request).TrimEnd());
             AdListener?.OnAdClosed();
         }
     }
