@@ -70,7 +70,7 @@ namespace AskGoogleHome
 		private async void Add_Clicked (object sender, EventArgs e)
 		{
 			AddEditSaying aes = new AddEditSaying (sayings);
-			await Navigation.PushAsync(aes as Page);
+			await Navigation.PushAsync(aes);
 		}
 		private void Fav_Clicked (object sender, EventArgs e)
 		{
@@ -149,7 +149,7 @@ namespace AskGoogleHome
 			if (currentCategory.Title == LocalizedStrings.GetLocalString(GlobalSettings.YourSayings)) {
 				var s = e.Item as Saying;
 				AddEditSaying aes = new AddEditSaying(sayings, s);
-				await Navigation.PushAsync(aes as Page);
+				await Navigation.PushAsync(aes);
 			} else {
 				// Deselect it
 				tblSayings.SelectedItem = null;
