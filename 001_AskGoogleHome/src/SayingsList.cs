@@ -183,10 +183,10 @@ namespace AskGoogleHome
 			CrossTextToSpeech.Current.Speak(speak, null, 0.8f, rate, 1);
 		}
 
-		async void Handle_DeleteClicked (object sender2, EventArgs e2)
+		async void Handle_DeleteClicked (object sender, EventArgs e)
 		{
 			// Removes the saying then rewrites Settings so the deletion persists.
-			Saying s = (((MenuItem)sender2).CommandParameter) as Saying;
+			Saying s = ((MenuItem)sender).CommandParameter as Saying;
 			sayings.yourList.Remove(s);
 			sayings.WriteYourSayings();
 			Refresh();
