@@ -98,8 +98,7 @@ namespace AskGoogleHome
         /// </summary>
         void Handle_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var ri = (ListView)sender;
-            ri.SelectedItem = null;
+            ((ListView)sender).SelectedItem = null;
         }
 
         void Handle_ItemTapped(object sender, ItemTappedEventArgs e)

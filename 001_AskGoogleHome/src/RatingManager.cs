@@ -68,10 +68,6 @@ namespace AskGoogleHome
         {
             var pageGrid = (Grid)p.Content;
 
-            var gridsUsed = pageGrid.Children;
-
-            int gridSlot = 0;
-
             StackLayout stkMask = new StackLayout();
             stkMask.WidthRequest = 300;
             stkMask.HeightRequest = 300;
@@ -79,7 +75,7 @@ namespace AskGoogleHome
             stkMask.VerticalOptions = LayoutOptions.Center;
 
             // Add panel
-            gridsUsed.Insert(gridSlot, stkMask);
+            pageGrid.Children.Insert(0, stkMask);
         }
     }
 }

@@ -335,10 +335,7 @@ namespace AskGoogleHome
 			{
 				return null;
 			}
-			var rndm = rnd.Next (0, sayingList.Count);
-			var s = sayingList [rndm];
-
-			return s;
+			return sayingList [rnd.Next (0, sayingList.Count)];
 		}
 
 	    /// <summary>
