@@ -38,8 +38,7 @@ namespace AskGoogleHome.Droid
                 var extras = new Bundle();
                 extras.PutString("max_ad_content_rating", "G");
                 var request = new AdRequest.Builder().AddNetworkExtrasBundle(Java.Lang.Class.FromType(typeof(AdMobAdapter)), extras);
-                var res = request.Build();
-                interstitial.LoadAd(res);
+                interstitial.LoadAd(request.Build());
             }
             catch (Exception)
             {
@@ -93,9 +92,7 @@ namespace AskGoogleHome.Droid
             adView = new AdView(Forms.Context);
             adView.AdSize = AdSize.SmartBanner;
             adView.AdUnitId = GlobalSettings.AdMobAndroidBanner;
-            var requestbuilder = new AdRequest.Builder();
-            adView.LoadAd(requestbuilder.Build());
-            var BannerGroup = new ContentView();
+            adView.LoadAd(new AdRequest.Builder().Build());
         }
 
         public void RemoveBannerAdvert()
