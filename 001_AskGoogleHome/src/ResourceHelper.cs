@@ -124,7 +124,7 @@ namespace AskGoogleHome
                 // Add the string
                 LocalString item = new LocalString();
 
-                item.English = record.Substring(comOffset, comPos - comOffset); ;
+                item.English = record.Substring(comOffset, comPos - comOffset);
 
                 comPos += skipLen;
 
@@ -140,7 +140,6 @@ namespace AskGoogleHome
                 {
                     break;
                 }
-                ;
 
                 // Content always ends with "\r", so a search starting inside the string always
                 // finds one.
