@@ -95,7 +95,7 @@ namespace AskGoogleHome
             int pos = 0;
             var nextRecord = fileContent.IndexOf("\r");
             var record = fileContent.Substring(0, nextRecord);
-            int comOffset, comPos, comLen, skipLen, startPos;
+            int comOffset, comPos, comLen, skipLen, endOffset;
 
             // Main Loop
             while ((record.Length > 0) && (nextRecord > 0))
@@ -104,21 +104,21 @@ namespace AskGoogleHome
                 comOffset = 0;
 
                 // Quoted form "Hello","Hallo" gives English Hello and Localized Hallo, with
-                // startPos -1 dropping the closing quote. Unquoted form Hello,Hallo splits at the
+                // endOffset -1 dropping the closing quote. Unquoted form Hello,Hallo splits at the
                 // first comma.
                 if (record.StartsWith("\""))
                 {
                     comOffset = 1;
                     comPos = record.IndexOf("\",\"");
                     skipLen = 3;
-                    startPos = -1;
+                    endOffset = -1;
                 }
                 else
                 {
                     comOffset = 0;
                     comPos = record.IndexOf(",");
                     skipLen = 1;
-                    startPos = 0;
+                    endOffset = 0;
                 }
 
                 // Add the string
@@ -128,7 +128,7 @@ namespace AskGoogleHome
 
                 comPos += skipLen;
 
-                item.Localized = record.Substring(comPos, record.Length - comPos + startPos);
+                item.Localized = record.Substring(comPos, record.Length - comPos + endOffset);
 
                 // Add
                 localStrings.Add(item);
